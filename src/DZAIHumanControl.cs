@@ -160,10 +160,10 @@ public class DZAIHumanControl : MonoBehaviour
 					dzhc.MoveForward = 1f;
 				}
 
-				// zatorTime is never raised in this class, so the detour below runs only if
-				// something else sets it past the limit.
+				// Blocked for longer than zatorTimeLimit, the AI picks a detour point.
 				if(zatorTime > zatorTimeLimit)
 				{
+					zatorTime = 0;
 					RaycastHit hit;
 					Vector3 sideObhod = (Random.Range(0,2) == 0 ? transform.right: -transform.right);
 					float len = 5;
@@ -202,9 +202,12 @@ public class DZAIHumanControl : MonoBehaviour
 		Vector3 phisicTargVel = transform.position - lastPos;
 		phisicTargVel.y = 0;
 		lastPos = transform.position;
+		// Asked to move forward yet barely moved since the last Work: the way is blocked.
+		zatorTime = dzhc.MoveForward > 0 && phisicTargVel.magnitude < zatorMinMove ? zatorTime + workTimeInterval : 0;
 	}
 	Vector3 lastPos = Vector3.zero;
 	float zatorTime;
 	float zatorTimeLimit = 1f;
+	float zatorMinMove = 0.02f;
 
 }

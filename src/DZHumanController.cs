@@ -139,8 +139,7 @@ public class DZHumanController : MonoBehaviour
 		carSitting.Character = this;
 		m_Animator.SetBool ("sitingCar", true);
 
-		// While seated the body is kinematic with its collider off. GetOutCar turns kinematic off
-		// but does not turn the collider back on.
+		// While seated the body is kinematic with its collider off. GetOutCar turns both back.
 		m_Rigidbody.isKinematic = true;
 		GetComponent<Collider> ().enabled = false;
 
@@ -158,6 +157,7 @@ public class DZHumanController : MonoBehaviour
 		m_Animator.Play (0, 2);
 
 		m_Rigidbody.isKinematic = false;
+		GetComponent<Collider> ().enabled = true;
 		m_Animator.SetBool ("sitingCar", false);
 	}
 
