@@ -129,7 +129,7 @@ public class DZAIHumanControl : MonoBehaviour
 		{
 			// When the target is behind or far to the side, turn at full rate toward it. Example:
 			// x=-0.6 gives -1.
-			dzhc.MoveTurn = headingDir.x / Mathf.Abs(headingDir.x);
+			dzhc.MoveTurn = headingDir.x < 0 ? -1 : 1;
 		}
 		if(headingDir.z == 1) 
 		{
