@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine {
-	public enum HumanBodyBones { Hips, RightHand }
+	public enum HumanBodyBones { RightHand }
 
 	public class Animator : Behaviour {
 		/// <summary>Units per second at Forward 1, along the body's forward.</summary>

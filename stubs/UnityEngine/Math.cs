@@ -141,7 +141,7 @@ namespace UnityEngine {
 	}
 
 	public static class Random {
-		internal static System.Random rnd = new System.Random(0);
+		static System.Random rnd = new System.Random(0);
 
 		/// <summary>Ints exclude max, floats include it.</summary>
 		public static int Range(int min, int max) { return max <= min ? min : rnd.Next(min, max); }
