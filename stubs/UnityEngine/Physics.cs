@@ -149,8 +149,11 @@ namespace UnityEngine {
 			for (int i = 0; i < all.Count; i++) {
 				for (int j = i + 1; j < all.Count; j++) {
 					Collider a = all[i], b = all[j];
+					if (!Overlap(boxes[a], boxes[b], Skin)) {
+						continue;
+					}
 					Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-					if ((ra == null && rb == null) || ra == rb || ignored.Contains((a, b)) || !Overlap(boxes[a], boxes[b], Skin)) {
+					if ((ra == null && rb == null) || ra == rb || ignored.Contains((a, b))) {
 						continue;
 					}
 					if (a.isTrigger || b.isTrigger) {
