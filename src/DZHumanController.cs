@@ -152,6 +152,7 @@ public class DZHumanController : MonoBehaviour
 		carSitting.Character = null;
 		carSitting = null;
 
+		CancelInvoke ("StopAnim");
 		m_Animator.Play (0, 0);
 		m_Animator.Play (0, 1);
 		m_Animator.Play (0, 2);

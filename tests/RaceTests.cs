@@ -150,7 +150,7 @@ public class RaceTests {
 		Play.Start();
 		Play.Race(1);
 		DZHumanController ai = Play.All<DZHumanController>().First(h => h.GetComponent<DZAIHumanControl>().enabled);
-		Play.Do("wait 1.5");
+		Play.Do("wait 0.5");
 		ai.carSitting.Damage(1000);
 		Play.Do("wait 0.1");
 		Assert.True(ai.GetRagdol());

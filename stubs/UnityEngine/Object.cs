@@ -243,6 +243,10 @@ namespace UnityEngine {
 			Engine.invokes.Add(new Engine.Timer { target = this, method = methodName, due = Time.time + time, rate = repeatRate });
 		}
 
+		public void CancelInvoke(string methodName) {
+			Engine.invokes.RemoveAll(t => t.target == this && t.method == methodName);
+		}
+
 		public static void print(object message) {
 			Console.WriteLine(message);
 		}
