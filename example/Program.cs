@@ -93,9 +93,10 @@ public static class Host {
 		return "";
 	}
 
-	/// <summary>The screen: texts, bars, scroll lists, tinted markers and buttons (grey ones marked).</summary>
+	/// <summary>The screen: texts, score labels, bars, scroll lists, tinted markers and buttons (grey ones marked).</summary>
 	public static string Screen() {
 		var lines = UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.enabled).Select(t => t.name + ": " + t.text).ToList();
+		lines.AddRange(UnityEngine.Object.FindObjectsOfType<TextMesh>().Select(t => t.name + ": " + t.text));
 		lines.AddRange(UnityEngine.Object.FindObjectsOfType<Image>().Where(i => !i.GetComponent<Button>()).Select(i => i.name + ": " + i.fillAmount.ToString("0.00", CultureInfo.InvariantCulture)));
 		lines.AddRange(UnityEngine.Object.FindObjectsOfType<ScrollRect>().Select(s => s.name + ": " + s.verticalNormalizedPosition.ToString("0.00", CultureInfo.InvariantCulture)));
 		foreach (Renderer r in UnityEngine.Object.FindObjectsOfType<Renderer>()) {
