@@ -30,10 +30,6 @@ public static class Host {
 		Engine.Frame();
 	}
 
-	static GameObject Active(string name) {
-		return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name);
-	}
-
 	/// <summary>Runs one command; returns what it prints.</summary>
 	public static string Do(string line) {
 		string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -44,7 +40,7 @@ public static class Host {
 		int frames = 1;
 		switch (cmd) {
 		case "click":
-			Button b = arg == null ? null : Active(arg)?.GetComponent<Button>();
+			Button b = arg == null ? null : GameObject.Find(arg)?.GetComponent<Button>();
 			if (b == null || !b.enabled) {
 				return "no active, enabled button " + arg;
 			}
