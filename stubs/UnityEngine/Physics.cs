@@ -177,7 +177,7 @@ namespace UnityEngine {
 			foreach (var key in entered) {
 				var list = pairs[key];
 				Collider a = list[0].Item1, b = list[0].Item2;
-				SendCollision(a, b, list.Select(p => (p.Item1, p.Item2)), boxes);
+				SendCollision(a, b, list, boxes);
 				SendCollision(b, a, list.Select(p => (p.Item2, p.Item1)), boxes);
 			}
 			foreach (var list in pairs.Values) {
