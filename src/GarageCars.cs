@@ -56,12 +56,12 @@ public class GarageCars : MonoBehaviour {
 	
 	void SelectCar(int iCar) {
 		Load ();
+		// Clamping keeps the prefab index valid even if the saved index is out of range.
+		iCar = selectedCar = Mathf.Clamp(iCar, 0, carsPrefs.Length - 1);
 		armor.text = "" + armorUpgrades[selectedCar];
 		motor.text = "" + motorUpgrades[selectedCar];
 		rocketCountText.text = "" + rocketCount;
 
-		// Clamping keeps the prefab index valid even if the saved index is out of range.
-		iCar = Mathf.Clamp(iCar, 0, carsPrefs.Length - 1);
 		if (curCar != null)
 			Destroy(curCar.gameObject);
 

@@ -40,6 +40,9 @@ public class MenuTests {
 		Assert.Equal("Truck", RacingLevelInit.playersCarInst.name);
 		Play.Do("click Next");
 		Assert.NotNull(GameObject.Find("Apply"));
+		// A saved index past the list selects the last car.
+		Play.Start(("SelectedCarIndex", 5));
+		Assert.Equal("Truck", RacingLevelInit.playersCarInst.name);
 	}
 
 	[Fact]
