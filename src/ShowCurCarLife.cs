@@ -38,8 +38,9 @@ public class ShowCurCarLife : MonoBehaviour {
 					img.fillAmount = carNow.life / carNow.LifeMax;
 				}
 			} else {
-				// The bar is empty while the player is out of any car.
+				// The bar is empty while the player is out of any car; the next car is looked up anew.
 				img.fillAmount = 0f;
+				carNow = null;
 			}
 		} else {
 			SearchPlayer ();	

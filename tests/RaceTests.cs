@@ -114,6 +114,11 @@ public class RaceTests {
 		Play.Player().carSitting.Damage(1000);
 		Play.Do("wait 0.1");
 		Assert.Equal(0, Play.Find<Image>("CarLife").fillAmount);
+		// Seated in another car, the bar shows that car's life.
+		Play.Do("wait 3", "axis Vertical 1", "wait 0.1", "axis Vertical 0");
+		Car(Scenes.carB, Play.Player().transform.position.x + 3, Play.Player().transform.position.z);
+		Play.Do("wait 3");
+		Assert.Equal(1, Play.Find<Image>("CarLife").fillAmount, 2);
 	}
 
 	[Fact]
