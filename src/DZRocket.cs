@@ -25,8 +25,9 @@ public class DZRocket : MonoBehaviour {
 		if (targetKill) {
 			transform.LookAt(targetKill);
 			if (Vector3.Distance (transform.position, targetKill.position) < radiusPodriv) {
-				Instantiate (vzriv, transform.position, new Quaternion());
+				Instantiate (vzriv, transform.position, Quaternion.identity);
 				Destroy (gameObject);
+				return;
 			}
 		} else {
 			// Until a target is locked, candidates are searched once per second.
@@ -58,7 +59,7 @@ public class DZRocket : MonoBehaviour {
 
 		// Detonates when anything is within 5 units ahead, even without a target.
 		if (Physics.Raycast(transform.position, transform.forward, 5)) {
-			Instantiate (vzriv, transform.position, new Quaternion());
+			Instantiate (vzriv, transform.position, Quaternion.identity);
 			Destroy (gameObject);
 		}
 

@@ -223,6 +223,20 @@ public class RaceTests {
 	}
 
 	[Fact]
+	public void RocketPassingCloseBesideItsTargetBlowsUpOnce() {
+		Play.Start();
+		Play.Do("scene 2");
+		DestrSysRoot launcher = Car(Scenes.carA, 40, 0), target = Car(Scenes.carA, 42, 19.5f);
+		Play.Do("wait 0.2");
+		float life = target.life;
+		CarController car = launcher.GetComponent<CarController>();
+		car.RocketLaunch().GetComponent<DZRocket>().parent = car;
+		Play.Do("wait 0.5");
+		Assert.Single(Play.All<DZExplosion>());
+		Assert.Equal(life - 300000, target.life);
+	}
+
+	[Fact]
 	public void RocketWithNothingAheadVanishesAfterTenSeconds() {
 		Play.Start(("RocketCount", 1));
 		Play.Race(0);
