@@ -26,6 +26,13 @@ public class DestrSysRoot : MonoBehaviour {
 	void DestroySparks(){
 		sparksCount--;
 		Destroy(t.gameObject);
+		t = null;
+	}
+	void OnDestroy(){
+		// A car removed before its sparks timer runs still gives its sparks' place back.
+		if((object)t != null){
+			sparksCount--;
+		}
 	}
 	public void SetDamageManual(float vol){
 		life -= vol/armored;

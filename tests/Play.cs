@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -17,8 +16,6 @@ public static class Play {
 		}
 		Input.SetAxis("Vertical", 0);
 		Input.SetAxis("Horizontal", 0);
-		// As at a fresh start: a race left within a second keeps its sparks counted.
-		typeof(DestrSysRoot).GetField("sparksCount", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
 		Host.Start(Application.persistentDataPath);
 	}
 

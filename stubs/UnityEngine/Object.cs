@@ -178,6 +178,7 @@ namespace UnityEngine {
 		}
 
 		internal void Kill() {
+			Engine.Send(this, "OnDestroy");
 			destroyed = true;
 			Engine.objects.Remove(this);
 			foreach (Component c in components) {
