@@ -116,7 +116,8 @@ public class RaceTests {
 		Assert.Equal(0, Play.Find<Image>("CarLife").fillAmount);
 		// Seated in another car, the bar shows that car's life.
 		Play.Do("wait 3", "axis Vertical 1", "wait 0.1", "axis Vertical 0");
-		Car(Scenes.carB, Play.Player().transform.position.x + 3, Play.Player().transform.position.z);
+		Vector3 onFoot = Play.Player().transform.position;
+		Car(Scenes.carB, onFoot.x + 3, onFoot.z);
 		Play.Do("wait 3");
 		Assert.Equal(1, Play.Find<Image>("CarLife").fillAmount, 2);
 	}
