@@ -63,7 +63,7 @@ public class DestrSysRoot : MonoBehaviour {
 				// Sparks show only 0 to 50 units in front of the main camera, one per car at a
 				// time.
 				if(t==null && sparksCount<3 && loc.z>0  && loc.z<50){
-					t = (Transform)Instantiate(sparks,cp.point,new Quaternion());
+					t = Instantiate(sparks,cp.point,new Quaternion());
 					sparksCount++;
 					Invoke("DestroySparks",1);
 				}

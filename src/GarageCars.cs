@@ -65,7 +65,7 @@ public class GarageCars : MonoBehaviour {
 		if (curCar != null)
 			Destroy(curCar.gameObject);
 
-		curCar = Instantiate (carsPrefs[iCar], Vector3.zero, new Quaternion ()) as Transform;
+		curCar = Instantiate (carsPrefs[iCar], Vector3.zero, new Quaternion ());
 		RacingLevelInit.playersCarInst = carsPrefs[iCar];
 		// Each upgrade level adds 30%. Level 0 gives 1.0, level 10 gives 4.0.
 		RacingLevelInit.armorUpgr = 1 + armorUpgrades [iCar] * 0.3f;

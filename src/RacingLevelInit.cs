@@ -51,8 +51,8 @@ public class RacingLevelInit : MonoBehaviour {
 	/// components, and seats the driver.
 	/// </summary>
 	private void GenerateCar(Transform car, Transform chr, Vector3 pos, bool isPlayerControl = false) {
-		Transform curCar = (Transform)Object.Instantiate (car, pos, transform.rotation);
-		Transform curChr = (Transform)Object.Instantiate (chr, pos, transform.rotation);
+		Transform curCar = Object.Instantiate (car, pos, transform.rotation);
+		Transform curChr = Object.Instantiate (chr, pos, transform.rotation);
 
 		curChr.GetComponent<DZUserHumanControll>().enabled = isPlayerControl;
 		curChr.GetComponent<DZAIHumanControl>().enabled = !isPlayerControl;
