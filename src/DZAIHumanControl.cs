@@ -120,7 +120,6 @@ public class DZAIHumanControl : MonoBehaviour
 		// Target in local space: x is sideways, z is forward. The height is split off so turning
 		// and distance use only the ground plane.
 		Vector3 heading = transform.InverseTransformPoint (pointToMove);
-		float upY = heading.y;
 		heading.y = 0;
 		Vector3 headingDir = heading.normalized;
 

@@ -63,12 +63,11 @@ public class DZCharController : MonoBehaviour
 
 		RaycastHit hit;
 		if (Physics.Raycast (transform.position + transform.up * graunDetectOffset, -transform.up, out hit, graunDetectOffset + 0.05f, 1 << 0)) {
-			Vector3 velocity = hit.point;
-			Vector3 m_MoveDir = -transform.position + velocity;
+			Vector3 moveDir = -transform.position + hit.point;
 
 			float sp = 3;
-			if (m_MoveDir.magnitude * sp > Time.fixedDeltaTime) {
-				m_Rigidbody.velocity = m_MoveDir * sp;
+			if (moveDir.magnitude * sp > Time.fixedDeltaTime) {
+				m_Rigidbody.velocity = moveDir * sp;
 			} else {
 				transform.position = hit.point;
 				m_Rigidbody.velocity = Vector3.zero;

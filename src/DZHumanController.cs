@@ -365,8 +365,7 @@ public class DZHumanController : MonoBehaviour
 						hit = h;
 
 
-						Vector3 porintUgol = hit.point;
-						pointUgol = porintUgol;
+						pointUgol = hit.point;
 						pointUgol.y = pointUgod.y;
 						pointUgolNormal = hit.normal;
 						pointUgolNormal.y = 0;
@@ -573,7 +572,7 @@ public class DZHumanController : MonoBehaviour
 		grabedObjInHand.GetComponent<Rigidbody> ().isKinematic = true;
 		Transform rightHand = m_Animator.GetBoneTransform (HumanBodyBones.RightHand);
 		grabedObjInHand.SetParent (rightHand);
-		grabedObjInHand.localPosition = Vector3.zero + Vector3.up * 0.1f + Vector3.forward * 0.05f;
+		grabedObjInHand.localPosition = Vector3.up * 0.1f + Vector3.forward * 0.05f;
 		grabedObjInHand.localRotation = new Quaternion ();
 	}
 

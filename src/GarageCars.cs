@@ -154,7 +154,7 @@ public class GarageCars : MonoBehaviour {
 	/// </summary>
 	void Load() {
 		for (int i = 0; i < carsIsByed.Length; i++) {
-			carsIsByed[i] = PlayerPrefs.GetInt("carsBayed_" + i) == 1? true:false;
+			carsIsByed[i] = PlayerPrefs.GetInt("carsBayed_" + i) == 1;
 		}
 		// Car 0 is always owned, so there is always one car that can be applied.
 		carsIsByed [0] = true;
