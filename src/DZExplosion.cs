@@ -6,9 +6,9 @@ public class DZExplosion : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// Every collider within 5 units of the blast.
-		Collider[] even = Physics.OverlapSphere (transform.position, 5);
+		Collider[] colliders = Physics.OverlapSphere (transform.position, 5);
 		List<DestrSysRoot> dsList = new List<DestrSysRoot> ();
-		foreach(Collider col in even)
+		foreach(Collider col in colliders)
 		{        
 			if (col.attachedRigidbody) {
 

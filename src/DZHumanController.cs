@@ -8,7 +8,7 @@ using UnityStandardAssets.Vehicles.Car;
 public class DZHumanController : MonoBehaviour
 {
 
-	RagdollHelper rdHelperl;
+	RagdollHelper rdHelper;
 	Animator m_Animator;
 
 	Rigidbody m_Rigidbody;
@@ -73,9 +73,9 @@ public class DZHumanController : MonoBehaviour
 				// ragdoll. Setting m_GroundNormal to down marks it airborne until the next ground
 				// check.
 				if(m_GroundNormal.y >= m_GroundNormalStandingY)
-				if(!rdHelperl.ragdolled){
+				if(!rdHelper.ragdolled){
 
-					if(rdHelperl.RagdoledTime < Time.time - 2f)
+					if(rdHelper.RagdoledTime < Time.time - 2f)
 					{
 						    m_GroundNormal = Vector3.down;
 							m_Animator.applyRootMotion = false;
@@ -123,7 +123,7 @@ public class DZHumanController : MonoBehaviour
 	{
 		m_Rigidbody = GetComponent<Rigidbody>();
 		// RagdollHelper is added at runtime, so the prefab must not carry one already.
-		rdHelperl = gameObject.AddComponent<RagdollHelper>();
+		rdHelper = gameObject.AddComponent<RagdollHelper>();
 
 		m_Animator = GetComponent<Animator>();
 
@@ -169,7 +169,7 @@ public class DZHumanController : MonoBehaviour
 
 	public void SetRagdol(bool vol)
 	{
-		rdHelperl.ragdolled = vol;
+		rdHelper.ragdolled = vol;
 		if (vol) {
 			Drop ();
 		}
@@ -177,7 +177,7 @@ public class DZHumanController : MonoBehaviour
 
 	public bool GetRagdol()
 	{
-		return rdHelperl.ragdolled;
+		return rdHelper.ragdolled;
 	}
 
 
@@ -310,7 +310,7 @@ public class DZHumanController : MonoBehaviour
 			}
 
 
-			if (!rdHelperl.ragdolled) {
+			if (!rdHelper.ragdolled) {
 				if (!FightingMode || MoveForward != 0) {
 					transform.rotation *= Quaternion.AngleAxis (turningSpeed * Time.fixedDeltaTime * MoveTurn, Vector3.up);
 				}
@@ -319,7 +319,7 @@ public class DZHumanController : MonoBehaviour
 				if (MoveForward != 0 || MoveTurn != 0) {
 					// Recovery from ragdoll needs movement input and at least 3 seconds lying
 					// down.
-					if (rdHelperl.RagdoledTime < Time.time - 3f) {
+					if (rdHelper.RagdoledTime < Time.time - 3f) {
 						SetRagdol (false);
 					}
 				}
@@ -356,7 +356,7 @@ public class DZHumanController : MonoBehaviour
 		if (!Physics.Raycast (transform.position + Vector3.up * heigh, transform.forward, 0.5f) && Physics.Raycast (transform.position + Vector3.up * heigh + transform.forward * 0.5f, Vector3.down, out hit, 0.9f)) {
 			if (hit.normal.y >= 0.9f) {
 				
-				Vector3 pointUgod = hit.point;
+				Vector3 ledgeTop = hit.point;
 
 				RaycastHit []hits = Physics.RaycastAll (hit.point - transform.forward * 0.5f + Vector3.down * 0.1f, transform.forward, 1f);
 
@@ -366,7 +366,7 @@ public class DZHumanController : MonoBehaviour
 
 
 						pointUgol = hit.point;
-						pointUgol.y = pointUgod.y;
+						pointUgol.y = ledgeTop.y;
 						pointUgolNormal = hit.normal;
 						pointUgolNormal.y = 0;
 						pointUgolNormal.Normalize ();

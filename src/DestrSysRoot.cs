@@ -6,7 +6,7 @@ public class DestrSysRoot : MonoBehaviour {
 	public float life = 100000;
 	float lifeMax = 100000;
 	public Transform sparks;
-	Transform t;
+	Transform sparksInst;
 	/// <summary>
 	/// Shared by all cars, capping live spark effects at three.
 	/// </summary>
@@ -25,12 +25,12 @@ public class DestrSysRoot : MonoBehaviour {
 
 	void DestroySparks(){
 		sparksCount--;
-		Destroy(t.gameObject);
-		t = null;
+		Destroy(sparksInst.gameObject);
+		sparksInst = null;
 	}
 	void OnDestroy(){
 		// A car removed before its sparks timer runs still gives its sparks' place back.
-		if((object)t != null){
+		if((object)sparksInst != null){
 			sparksCount--;
 		}
 	}
@@ -62,8 +62,8 @@ public class DestrSysRoot : MonoBehaviour {
 				Vector3 loc = Camera.main.transform.InverseTransformPoint(cp.point);
 				// Sparks show only 0 to 50 units in front of the main camera, one per car at a
 				// time.
-				if(t==null && sparksCount<3 && loc.z>0  && loc.z<50){
-					t = Instantiate(sparks,cp.point,new Quaternion());
+				if(sparksInst==null && sparksCount<3 && loc.z>0  && loc.z<50){
+					sparksInst = Instantiate(sparks,cp.point,new Quaternion());
 					sparksCount++;
 					Invoke("DestroySparks",1);
 				}

@@ -8,7 +8,7 @@ using UnityStandardAssets.Vehicles.Car;
 /// </summary>
 public class LastOtmetka : MonoBehaviour {
 	Transform last_otm, next_otm;
-	float r_t1, respawn_intr = 2;
+	float stuck_time, respawn_intr = 2;
 	Rigidbody rb;
 	int cur_place = 1;
 	int summari;
@@ -118,14 +118,14 @@ public class LastOtmetka : MonoBehaviour {
 
 		// A racer in a car slower than 2 units/s for over 2 seconds counts as stuck.
 		if (calcVel.magnitude < 2 && dzhc.carSitting != null) {
-			r_t1 += Time.fixedDeltaTime;
+			stuck_time += Time.fixedDeltaTime;
 		} else {
-			r_t1 = 0;
+			stuck_time = 0;
 		}
 
-		if (r_t1 > respawn_intr) {
+		if (stuck_time > respawn_intr) {
 			Respawn ();
-			r_t1 = 0;
+			stuck_time = 0;
 		}
 
 	}
